@@ -65,7 +65,7 @@ namespace Agilent.SA.WimaxOfdma
 			#region button attribute setting
 			// A key press goes back to the previous panel.
 			m_Bw1_25MButton.BranchContext = ReturnToPrevious;
-			m_Bw1_25MButton.ButtonData = Agilent.SA.Types.WimaxOfdmaPredefBW05.Bw1_25 ;
+			m_Bw1_25MButton.ButtonData = Agilent.SA.Types.WimaxOfdmaPredefBW05.Bw1_25MHz ;
 			m_Bw1_25MButton.ButtonStyle = ImmediateActionStyle.Default;
 			// Help id 20002 matches the 802.16e-2005 key on the radio standard panel. All eleven
 			// keys and the panel share it.
@@ -76,7 +76,7 @@ namespace Agilent.SA.WimaxOfdma
 			m_Bw1_25MButton.UserEnabled = false ;
 
 			m_Bw3_5MButton.BranchContext = ReturnToPrevious;
-			m_Bw3_5MButton.ButtonData = Agilent.SA.Types.WimaxOfdmaPredefBW05.Bw3_5 ;
+			m_Bw3_5MButton.ButtonData = Agilent.SA.Types.WimaxOfdmaPredefBW05.Bw3_5MHz ;
 			m_Bw3_5MButton.ButtonStyle = ImmediateActionStyle.Default;
 			m_Bw3_5MButton.HelpContext = 20002;
 			m_Bw3_5MButton.KeyState = SoftKeyStates.Default;
@@ -85,7 +85,7 @@ namespace Agilent.SA.WimaxOfdma
 			m_Bw3_5MButton.UserEnabled = false ;
 
 			m_Bw5MButton.BranchContext = ReturnToPrevious;
-			m_Bw5MButton.ButtonData = Agilent.SA.Types.WimaxOfdmaPredefBW05.Bw5 ;
+			m_Bw5MButton.ButtonData = Agilent.SA.Types.WimaxOfdmaPredefBW05.Bw5MHz ;
 			m_Bw5MButton.ButtonStyle = ImmediateActionStyle.Default;
 			m_Bw5MButton.HelpContext = 20002;
 			m_Bw5MButton.KeyState = SoftKeyStates.Default;
@@ -94,7 +94,7 @@ namespace Agilent.SA.WimaxOfdma
 			m_Bw5MButton.UserEnabled = false ;
 
 			m_Bw7MButton.BranchContext = ReturnToPrevious;
-			m_Bw7MButton.ButtonData = Agilent.SA.Types.WimaxOfdmaPredefBW05.Bw7 ;
+			m_Bw7MButton.ButtonData = Agilent.SA.Types.WimaxOfdmaPredefBW05.Bw7MHz ;
 			m_Bw7MButton.ButtonStyle = ImmediateActionStyle.Default;
 			m_Bw7MButton.HelpContext = 20002;
 			m_Bw7MButton.KeyState = SoftKeyStates.Default;
@@ -103,7 +103,7 @@ namespace Agilent.SA.WimaxOfdma
 			m_Bw7MButton.UserEnabled = false ;
 
 			m_Bw8_75MButton.BranchContext = ReturnToPrevious;
-			m_Bw8_75MButton.ButtonData = Agilent.SA.Types.WimaxOfdmaPredefBW05.Bw8_75 ;
+			m_Bw8_75MButton.ButtonData = Agilent.SA.Types.WimaxOfdmaPredefBW05.Bw8_75MHz ;
 			m_Bw8_75MButton.ButtonStyle = ImmediateActionStyle.Default;
 			m_Bw8_75MButton.HelpContext = 20002;
 			m_Bw8_75MButton.KeyState = SoftKeyStates.Default;
@@ -112,7 +112,7 @@ namespace Agilent.SA.WimaxOfdma
 			m_Bw8_75MButton.UserEnabled = false;
 
 			m_Bw10MButton.BranchContext = ReturnToPrevious;
-			m_Bw10MButton.ButtonData = Agilent.SA.Types.WimaxOfdmaPredefBW05.Bw10 ;
+			m_Bw10MButton.ButtonData = Agilent.SA.Types.WimaxOfdmaPredefBW05.Bw10MHz ;
 			m_Bw10MButton.ButtonStyle = ImmediateActionStyle.Default;
 			m_Bw10MButton.HelpContext = 20002;
 			m_Bw10MButton.KeyState = SoftKeyStates.Default;
@@ -121,7 +121,7 @@ namespace Agilent.SA.WimaxOfdma
 			m_Bw10MButton.UserEnabled = false ;
 
 			m_Bw14MButton.BranchContext = ReturnToPrevious;
-			m_Bw14MButton.ButtonData = Agilent.SA.Types.WimaxOfdmaPredefBW05.Bw14 ;
+			m_Bw14MButton.ButtonData = Agilent.SA.Types.WimaxOfdmaPredefBW05.Bw14MHz ;
 			m_Bw14MButton.ButtonStyle = ImmediateActionStyle.Default;
 			m_Bw14MButton.HelpContext = 20002;
 			m_Bw14MButton.KeyState = SoftKeyStates.Default;
@@ -130,7 +130,7 @@ namespace Agilent.SA.WimaxOfdma
 			m_Bw14MButton.UserEnabled = false;
 
 			m_Bw15MButton.BranchContext = ReturnToPrevious;
-			m_Bw15MButton.ButtonData = Agilent.SA.Types.WimaxOfdmaPredefBW05.Bw15 ;
+			m_Bw15MButton.ButtonData = Agilent.SA.Types.WimaxOfdmaPredefBW05.Bw15MHz ;
 			m_Bw15MButton.ButtonStyle = ImmediateActionStyle.Default;
 			m_Bw15MButton.HelpContext = 20002;
 			m_Bw15MButton.KeyState = SoftKeyStates.Default;
@@ -139,7 +139,7 @@ namespace Agilent.SA.WimaxOfdma
 			m_Bw15MButton.UserEnabled = false;
 
 			m_Bw17_5MButton.BranchContext = ReturnToPrevious;
-			m_Bw17_5MButton.ButtonData = Agilent.SA.Types.WimaxOfdmaPredefBW05.Bw17_5 ;
+			m_Bw17_5MButton.ButtonData = Agilent.SA.Types.WimaxOfdmaPredefBW05.Bw17_5MHz ;
 			m_Bw17_5MButton.ButtonStyle = ImmediateActionStyle.Default;
 			m_Bw17_5MButton.HelpContext = 20002;
 			m_Bw17_5MButton.KeyState = SoftKeyStates.Default;
@@ -148,7 +148,7 @@ namespace Agilent.SA.WimaxOfdma
 			m_Bw17_5MButton.UserEnabled = false;
 
 			m_Bw20MButton.BranchContext = ReturnToPrevious;
-			m_Bw20MButton.ButtonData = Agilent.SA.Types.WimaxOfdmaPredefBW05.Bw20 ;
+			m_Bw20MButton.ButtonData = Agilent.SA.Types.WimaxOfdmaPredefBW05.Bw20MHz ;
 			m_Bw20MButton.ButtonStyle = ImmediateActionStyle.Default;
 			m_Bw20MButton.HelpContext = 20002;
 			m_Bw20MButton.KeyState = SoftKeyStates.Default;
@@ -157,7 +157,7 @@ namespace Agilent.SA.WimaxOfdma
 			m_Bw20MButton.UserEnabled = false ;
 
 			m_Bw28MButton.BranchContext = ReturnToPrevious;
-			m_Bw28MButton.ButtonData = Agilent.SA.Types.WimaxOfdmaPredefBW05.Bw28 ;
+			m_Bw28MButton.ButtonData = Agilent.SA.Types.WimaxOfdmaPredefBW05.Bw28MHz ;
 			m_Bw28MButton.ButtonStyle = ImmediateActionStyle.Default;
 			m_Bw28MButton.HelpContext = 20002;
 			m_Bw28MButton.KeyState = SoftKeyStates.Default;

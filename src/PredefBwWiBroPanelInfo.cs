@@ -56,7 +56,7 @@ namespace Agilent.SA.WimaxOfdma
 
 			// A key press goes back to the previous panel.
 			m_Bw4_375MButton.BranchContext = ReturnToPrevious;
-			m_Bw4_375MButton.ButtonData = Agilent.SA.Types.WimaxOfdmaPredefWibro.Bw4_375 ;
+			m_Bw4_375MButton.ButtonData = Agilent.SA.Types.WimaxOfdmaPredefWibro.Bw4_375MHz ;
 			m_Bw4_375MButton.ButtonStyle = ImmediateActionStyle.Default;
 			// Help id 20003 matches the WiBro key on the radio standard panel.
 			m_Bw4_375MButton.HelpContext = 20003;
@@ -66,7 +66,7 @@ namespace Agilent.SA.WimaxOfdma
 			m_Bw4_375MButton.UserEnabled = false ;
 
 			m_Bw8_75MButton.BranchContext = ReturnToPrevious;
-			m_Bw8_75MButton.ButtonData = Agilent.SA.Types.WimaxOfdmaPredefWibro.Bw8_75 ;
+			m_Bw8_75MButton.ButtonData = Agilent.SA.Types.WimaxOfdmaPredefWibro.Bw8_75MHz ;
 			m_Bw8_75MButton.ButtonStyle = ImmediateActionStyle.Default;
 			m_Bw8_75MButton.HelpContext = 20003;
 			m_Bw8_75MButton.KeyState = SoftKeyStates.Default;
@@ -75,7 +75,7 @@ namespace Agilent.SA.WimaxOfdma
 			m_Bw8_75MButton.UserEnabled = false;
 
 			m_Bw17_5MButton.BranchContext = ReturnToPrevious;
-			m_Bw17_5MButton.ButtonData = Agilent.SA.Types.WimaxOfdmaPredefWibro.Bw17_5;
+			m_Bw17_5MButton.ButtonData = Agilent.SA.Types.WimaxOfdmaPredefWibro.Bw17_5MHz;
 			m_Bw17_5MButton.ButtonStyle = ImmediateActionStyle.Default;
 			m_Bw17_5MButton.HelpContext = 20003;
 			m_Bw17_5MButton.KeyState = SoftKeyStates.Default;

@@ -48,11 +48,11 @@ namespace Agilent.SA.WimaxOfdma
 			m_802_16e_2005Button.KeyState = SoftKeyStates.Default;
 			m_802_16e_2005Button.LabelText1 = rm.GetString("m_802_16e_2005ButtonLabelText1");
 			m_802_16e_2005Button.Name = "m_802_16e_2005Button";
-			m_802_16e_2005Button.ButtonData = Agilent.SA.Types.WimaxOfdmaRadioStandard.Wimax802_16e_2005;
+			m_802_16e_2005Button.ButtonData = Agilent.SA.Types.WimaxOfdmaRadioStandard.Ieee2005;
 			m_802_16e_2005Button.ButtonStyle = BranchStyle.Default;
 			// Both standards open the same setup panel class. The second argument tells it which
 			// standard it serves.
-			m_802_16e_2005Button.BranchContext = new SoftPanelActivationInfo(typeof(StdSetupPanelInfo), new Object[]{args[0],Agilent.SA.Types.WimaxOfdmaRadioStandard.Wimax802_16e_2005});
+			m_802_16e_2005Button.BranchContext = new SoftPanelActivationInfo(typeof(StdSetupPanelInfo), new Object[]{args[0],Agilent.SA.Types.WimaxOfdmaRadioStandard.Ieee2005});
 
 			m_wiBroButton = SoftKeyInfoFactory.CreateInstance(m_wiBroButton);
 			// Help id 20003 matches the WiBro preset panel, and 20002 on the other key matches the

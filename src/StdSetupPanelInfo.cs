@@ -128,9 +128,9 @@ namespace Agilent.SA.WimaxOfdma
                 }
             }
 
-            // Only TMW selects the WiBro profile list, help context and title. Every other
+            // Only WiBro selects the WiBro profile list, help context and title. Every other
             // standard, including the TMOFF default, gets the 802.16e-2005 set.
-            if (currentRadStd == WimaxOfdmaRadioStandard.TMW)
+            if (currentRadStd == WimaxOfdmaRadioStandard.WiBro)
             {
                 // The full args array is forwarded to the profile panel, so it sees the same radio
                 // standard this panel used.

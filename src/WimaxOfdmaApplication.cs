@@ -293,7 +293,7 @@ namespace Agilent.SA.WimaxOfdma
         {
             m_calcClimitsFailResult.Value = true;
             PreDefBw2005Restriction(m_preDefBw2005, EventArgs.Empty);
-            PreDefBwRestriction(m_predefBwWiBro, EventArgs.Empty);
+            PreDefBwRestriction(m_radioStandard, EventArgs.Empty);
         }
 
         private void InitializeDataObjects()
@@ -362,11 +362,11 @@ namespace Agilent.SA.WimaxOfdma
             _scpiExtender.SetScpiQuery(m_fftSize, "[:SENSe]:RADio:STANdard:BANDwidth[:CONFigure]:NFFT");
 
             m_bwRatio = new EnumParameter<WimaxOfdmaBwRatio>(true, null);
-            m_bwRatio.DefaultValue = WimaxOfdmaBwRatio.Ratio28Over25;
+            m_bwRatio.DefaultValue = WimaxOfdmaBwRatio.Ratio28by25;
             m_bwRatio.DisabledErrorMessage = "";
             m_bwRatio.FormatProvider = null;
             m_bwRatio.Key = "WimaxOfdmaBwRatioEnum";
-            m_bwRatio.Value = WimaxOfdmaBwRatio.Ratio28Over25;
+            m_bwRatio.Value = WimaxOfdmaBwRatio.Ratio28by25;
             m_bwRatio.SaveRecallType = 22;
             ScpiExtender.SetScpiCommand(m_bwRatio, "[:SENSe]:RADio:STANdard:BANDwidth[:CONFigure]:BWRatio");
             ScpiExtender.SetScpiQuery(m_bwRatio, "[:SENSe]:RADio:STANdard:BANDwidth[:CONFigure]:BWRatio");
@@ -382,7 +382,7 @@ namespace Agilent.SA.WimaxOfdma
             ScpiExtender.SetScpiQuery(m_guardInterval, "[:SENSe]:RADio:STANdard:GINTerval:RATio");
 
             m_frameDurationFp = new EnumParameter<WimaxOfdmaFrameDuration>(true, null);
-            m_frameDurationFp.DefaultValue = WimaxOfdmaFrameDuration.Ms5;
+            m_frameDurationFp.DefaultValue = WimaxOfdmaFrameDuration.Dur5ms;
             m_frameDurationFp.DisabledErrorMessage = "";
             m_frameDurationFp.FormatProvider = null;
             m_frameDurationFp.Key = "WimaxOfdmaFrameDurationEnum";
@@ -530,7 +530,7 @@ namespace Agilent.SA.WimaxOfdma
 
             IEnumParameter extGainEnum = DataDictionary.SafeGet<IEnumParameter>("ExtGainEnum");
             IEnumParameter<RadioDevice> radioDevice = (IEnumParameter<RadioDevice>)DataDictionary["Radio Device"];
-            if (radioDevice.Value == RadioDevice.Bts)
+            if (radioDevice.Value == RadioDevice.BaseStation)
             {
                 extGainEnum.Value = ExtGain.Bts;
                 m_extGainValueSelect.Value = ExtGain.Bts;
@@ -769,6 +769,7 @@ namespace Agilent.SA.WimaxOfdma
             if (disposing)
             {
                 MeasurementSwappedEvent -= MeasurementSwitched;
+                UncoupleParameters();
                 if (m_radioStandard != null)
                 {
                     m_radioStandard.ValueChanged -= PreDefBwRestriction;
@@ -847,7 +848,7 @@ namespace Agilent.SA.WimaxOfdma
                 ILogicalLicenseHandler licenseHandler = LicenseHandlerHelper.GetLicenseHandler();
                 ILogicalLicenseInfo informationBwLicense = licenseHandler.GetLicenseInfo("InformationBW");
                 bool hasInformationBwLicense = informationBwLicense != null && informationBwLicense.State;
-                bool isWideProfile = profile.Value.Equals(WimaxOfdmaPredefWibro.Bw10MHz);
+                bool isWideProfile = profile.Value.Equals(WimaxOfdmaPredefWibro.Bw17_5MHz);
                 bool wideProfileNotAllowed = !hasInformationBwLicense & isWideProfile;
                 bool allowedByLicense = isSweptMeasurement | hasInformationBwLicense;
                 if (wideProfileNotAllowed)
@@ -867,7 +868,7 @@ namespace Agilent.SA.WimaxOfdma
                 {
                     EnableMeasurements(m_IqMeasurements);
                 }
-                profile.Members[WimaxOfdmaPredefWibro.Bw10MHz].Enabled = hasInformationBwLicense;
+                profile.Members[WimaxOfdmaPredefWibro.Bw17_5MHz].Enabled = hasInformationBwLicense;
             }
         }
 
@@ -888,7 +889,7 @@ namespace Agilent.SA.WimaxOfdma
         private void RadioDevice_ValueChanged(object sender, EventArgs e)
         {
             IEnumParameter<RadioDevice> radioDevice = (IEnumParameter<RadioDevice>)DataDictionary["Radio Device"];
-            if (radioDevice.Value == RadioDevice.Bts)
+            if (radioDevice.Value == RadioDevice.BaseStation)
             {
                 m_extGainValueSelect.Value = ExtGain.Bts;
                 return;
@@ -896,7 +897,7 @@ namespace Agilent.SA.WimaxOfdma
             m_extGainValueSelect.Value = ExtGain.Ms;
         }
 
-        private static string FOLDER_NAME_FOR_MASK = Path.Combine("WIMAXOFDMA\\data", "masks");
+        private static string FOLDER_NAME_FOR_MASK = Path.Combine("WIMAXOFDMA", "data", "masks");
         private static string PresetMaskDirectory = Path.Combine(SaveRecallHelper.GetPersonalFolder(Environment.SpecialFolderOption.None), FOLDER_NAME_FOR_MASK);
     }
 }
