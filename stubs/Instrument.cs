@@ -112,7 +112,7 @@ namespace Keysight.SA.FrameworkCore
                     text.Append(" (").Append(key.SupplementalText).Append(')');
                 }
                 text.Append(" | ").Append((key.Readback ?? "").Trim());
-                text.Append(panel.IsSelected(key) ? " | selected" : "").Append(panel.IsEnabled(key) ? "" : " | disabled");
+                text.Append(panel.IsSelected(key) ? " | selected" : "").Append(key.Enabled ? "" : " | disabled");
             }
             return text.ToString();
         }

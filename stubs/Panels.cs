@@ -204,15 +204,6 @@ namespace Agilent.SA.Application
             OneOfNInfoList list = ListOf(key);
             return list != null && Equals(list.BindParameter.Value, key.ButtonData);
         }
-
-        /// <summary>
-        /// A key shows disabled when it is, or when the enum member it selects is.
-        /// </summary>
-        public bool IsEnabled(SoftKeyInfo key)
-        {
-            IEnumParameter bound = ListOf(key)?.BindParameter as IEnumParameter;
-            return key.Enabled && (bound == null || bound.Members[key.ButtonData].Enabled);
-        }
     }
 
     public class SoftPanel : SoftPanelInfo
