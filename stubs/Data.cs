@@ -121,8 +121,8 @@ namespace Keysight.SA.Data
 
     public interface IEnumParameter : IParameter
     {
-        new object DefaultValue { get; set; }
-        new object PreviousValue { get; }
+        object DefaultValue { get; set; }
+        object PreviousValue { get; }
         EnumMembers Members { get; }
         bool WrapAround { get; set; }
         IFormatProvider FormatProvider { get; set; }
