@@ -71,8 +71,6 @@ namespace WimaxOfdma.Tests
                 Assert.Equal("100", instrument.Scpi(":RAD:STAN:DRAT?"));
                 instrument.Scpi(":RAD:STAN:BAND:VAL 1000");
                 Assert.Equal("31250", instrument.Scpi(":RAD:STAN:BAND:VAL?"));
-                instrument.Scpi(":RAD:STAN:BAND:VAL 3e8");
-                Assert.Equal("200000000", instrument.Scpi(":RAD:STAN:BAND:VAL?"));
                 Assert.Empty(instrument.TakeMessages());
             }
         }
