@@ -227,7 +227,7 @@ namespace Agilent.SA.WimaxOfdma
             }
 
             MeasurementBase[] sharingMeasurements;
-            if (!ProductNames.ProductFamilyHasAttribute(LicenseUtil.InstrumentProductFamily, XFamilyMarket.Production))
+            if (!ProductNames.ProductFamilyHasAttribute(LicenseUtil.InstrumentProductFamily, XFamilyMarket.Manufacturing))
             {
                 sharingMeasurements = new MeasurementBase[]
                 {
