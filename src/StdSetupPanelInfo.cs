@@ -124,7 +124,7 @@ namespace Agilent.SA.WimaxOfdma
             {
                 if (args[i] is WimaxOfdmaRadioStandard)
                 {
-                    currentRadStd = (WimaxOfdmaRadioStandard)Convert.ChangeType(args[i], typeof(WimaxOfdmaRadioStandard));     //Convert to WIMAX Current Radio Standard
+                    currentRadStd = (WimaxOfdmaRadioStandard)args[i];     //Convert to WIMAX Current Radio Standard
                 }
             }
 

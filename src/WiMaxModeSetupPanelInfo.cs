@@ -51,8 +51,7 @@ namespace Agilent.SA.WimaxOfdma
             m_RadioDeviceButton.Name = "RadioDevice Button";
             m_RadioDeviceButton.AddElement("BS", RadioDevice.BaseStation);				//Base Station
             m_RadioDeviceButton.AddElement("MS", RadioDevice.MobileStation);			//Mobile Station
-            m_RadioDeviceButton.SelectedEnumParameter = (IEnumParameter)
-                                                        _dataDictionary.SafeGet<IEnumParameter<RadioDevice>>("Radio Device");
+            m_RadioDeviceButton.SelectedEnumParameter = _dataDictionary.SafeGet<IEnumParameter<RadioDevice>>("Radio Device");
 
             // Std soft key
             m_RadioStdButton.HelpContext = 20001;

@@ -72,7 +72,7 @@ namespace Agilent.SA.WimaxOfdma
         {
             get
             {
-                return ((MeasurementBase)m_modAnalysisMeasurement).DataSerializers;
+                return m_modAnalysisMeasurement.DataSerializers;
             }
         }
 
@@ -115,11 +115,11 @@ namespace Agilent.SA.WimaxOfdma
                 m_semMeasurement.ConstructRelationWithMac(macRelationName);
                 m_semMeasurement.SetupHandler(false, true, 0d, false, OnOffAuto.Off);
                 m_waveformMeasurement.ConstructRelationWithMac(macRelationName);
-                ((ChpMeasurementBase)m_chpMeasurement).ConstructRelationWithMac(macRelationName);
+                m_chpMeasurement.ConstructRelationWithMac(macRelationName);
                 m_chpMeasurement.SetupHandler(false, true, 0d, false, OnOffAuto.Off);
-                ((ChpMeasurementBase)m_obwMeasurement).ConstructRelationWithMac(macRelationName);
+                m_obwMeasurement.ConstructRelationWithMac(macRelationName);
                 m_obwMeasurement.SetupHandler(false, true, 0d, false, OnOffAuto.Off);
-                ((MonitorSpecMeasurement)m_monitorSpecMeasurement).ConstructRelationWithMac(macRelationName);
+                m_monitorSpecMeasurement.ConstructRelationWithMac(macRelationName);
                 m_spuriousEmissionMeasurement.ConstructRelationWithMac(macRelationName);
                 m_spuriousEmissionMeasurement.SetupHandler(false, true, 0d, false, OnOffAuto.Off);
                 m_modAnalysisMeasurement.ConstructRelationWithMac(macRelationName);
@@ -161,7 +161,7 @@ namespace Agilent.SA.WimaxOfdma
                 m_acprMeasurement.SetupHandler(false, true, 0d, false, OnOffAuto.Off);
                 m_semMeasurement.ConstructRelationWithMac(macRelationName);
                 m_semMeasurement.SetupHandler(false, true, 0d, false, OnOffAuto.Off);
-                ((ChpMeasurementBase)m_chpMeasurement).ConstructRelationWithMac(macRelationName);
+                m_chpMeasurement.ConstructRelationWithMac(macRelationName);
                 m_chpMeasurement.SetupHandler(false, true, 0d, false, OnOffAuto.Off);
                 m_modAnalysisMeasurement.ConstructRelationWithMac(macRelationName);
                 m_modAnalysisMeasurement.SetupHandler(false, true, 0d, false, OnOffAuto.Off);
@@ -178,7 +178,7 @@ namespace Agilent.SA.WimaxOfdma
                 SetDefaultOrSelectedMeasurement(m_chpMeasurement, measName);
             }
 
-            m_data = ((IDataContainer)this).DataDictionary;
+            m_data = DataDictionary;
             DataCollector.Collect(m_calcClimitsFail, this, false, ScpiExtender);
             ConfParameterSharing();
             InitializeDataObjectByMode();
@@ -192,7 +192,7 @@ namespace Agilent.SA.WimaxOfdma
 
         private void AddMapSerializers()
         {
-            DataSerializerDictionary modAnalysisSerializers = ((MeasurementBase)m_modAnalysisMeasurement).DataSerializers;
+            DataSerializerDictionary modAnalysisSerializers = m_modAnalysisMeasurement.DataSerializers;
 
             OfdmaMapSerializer mapSerializer;
             if (modAnalysisSerializers.Contains(DataContainerType.OfdmaMap))

@@ -146,12 +146,7 @@ namespace Agilent.SA.Measurements.Ccdf
 
 namespace Agilent.SA.Measurements.ChannelPower
 {
-    public class ChpMeasurementBase : MeasurementBase
-    {
-        public ChpMeasurementBase(string name) : base(name) { }
-    }
-
-    public class ChpMeasurement : ChpMeasurementBase
+    public class ChpMeasurement : MeasurementBase
     {
         public ChpMeasurement(IApplication app, MeasConfig config, MeasMode mode) : base("CHP") { }
     }
@@ -161,7 +156,7 @@ namespace Agilent.SA.Measurements.ChannelPower
 
 namespace Agilent.SA.Measurements.OccupiedBW
 {
-    public class ObwMeasurement : Agilent.SA.Measurements.ChannelPower.ChpMeasurementBase
+    public class ObwMeasurement : MeasurementBase
     {
         public ObwMeasurement(IApplication app, MeasConfig config, MeasMode mode) : base("OBW") { }
     }
@@ -171,12 +166,7 @@ namespace Agilent.SA.Measurements.OccupiedBW
 
 namespace Agilent.SA.Measurements.MonitorSpectrum
 {
-    public class MonitorSpecMeasurement : MeasurementBase
-    {
-        public MonitorSpecMeasurement(string name) : base(name) { }
-    }
-
-    public class WimaxMonitorSpectrum : MonitorSpecMeasurement
+    public class WimaxMonitorSpectrum : MeasurementBase
     {
         public WimaxMonitorSpectrum(IApplication app, MeasConfig config) : base("MON") { }
     }
