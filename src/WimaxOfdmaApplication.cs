@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using System.IO;
 using Agilent.SA.Application;
 using Agilent.SA.Application.ResourceCatalog.files.Common;
@@ -389,7 +388,7 @@ namespace Agilent.SA.WimaxOfdma
             m_frameDurationFp.SaveRecallType = 0;
             m_frameDurationFp.Value = m_frameDurationFp.DefaultValue;
 
-            ExplicitSequence frameDurationSequence = new ExplicitSequence(new double[] { 0.002, 0.0025, 0.004, 0.005, 0.008, 0.01, 0.0125, 0.02 });
+            ExplicitSequence frameDurationSequence = new ExplicitSequence(s_frameDurations);
             ExplicitSequenceProvider frameDurationProvider = new ExplicitSequenceProvider(frameDurationSequence);
             m_frameDuration = new TimeParameter();
             m_frameDuration.Key = "WimaxOfdmaFrameDuration";
@@ -602,8 +601,7 @@ namespace Agilent.SA.WimaxOfdma
 
         private void ShareParameter(string key, string scpiCommand)
         {
-            List<string> noList = null;
-            _sharingTable.Add(key, new SharingInfo(scpiCommand, noList, true, true, noList));
+            _sharingTable.Add(key, new SharingInfo(scpiCommand, null, true, true, null));
         }
 
         private void ConfParameterSharing()
