@@ -28,7 +28,7 @@ namespace Agilent.SA.WimaxOfdma
 		
 		#region Construction/Destruction
 		/// <summary>
-		/// Constructor for The PredefBwPanelInfo
+		/// Constructor for The PredefBwWiBroPanelInfo
 		/// </summary>
 		public PredefBwWiBroPanelInfo(IDataDictionary dic, Object[] args) : base(dic, args)
 		{

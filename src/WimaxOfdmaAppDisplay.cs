@@ -104,10 +104,10 @@ namespace Agilent.SA.WimaxOfdma
                     AddView(measWaveform, typeof(WimaxOfdmaWaveformViewContainer), null);
                 }
 
-                IMeasurement measBurstPower = Application.GetMeasurement("PST");
-                if (null != measBurstPower)
+                IMeasurement measPowerStat = Application.GetMeasurement("PST");
+                if (null != measPowerStat)
                 {
-                    AddView(measBurstPower, typeof(CcdfViewContainer), null);
+                    AddView(measPowerStat, typeof(CcdfViewContainer), null);
                 }
 
                 IMeasurement measSEM = Application.GetMeasurement("SEM");
@@ -125,10 +125,10 @@ namespace Agilent.SA.WimaxOfdma
                     AddView(measMonitSpec, typeof(WimaxMonitorSpecViewContainer), null);
                 }
 
-                IMeasurement measSpectemiss = Application.GetMeasurement("SPUR");
-                if (null != measSpectemiss)
+                IMeasurement measSpurious = Application.GetMeasurement("SPUR");
+                if (null != measSpurious)
                 {
-                    AddView(measSpectemiss, typeof(SpuriousEmissionViewContainer), null);
+                    AddView(measSpurious, typeof(SpuriousEmissionViewContainer), null);
                 }
 
                 IMeasurement measModAnalysis = Application.GetMeasurement("EVM");
